@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class CCTeleport : CCObject
+{
+    public AudioClip teleportSFX;
+    public ParticleSystem teleportParticle;
+
+    public override void OnTriggerEnterCCObject(CCObject obj, Collider2D other)
+    {
+        base.OnTriggerEnterCCObject(obj, other);
+        CCObject target = null;
+        // Uses the first non-null entry in targetObjects as the destination.
+        foreach (string key in targetObjects.Keys)
+        {
+            target = (CCObject)targetObjects[key];
+            if (target!=null)
+            break;
+        }
+        poolManager.Spawn(teleportParticle, target.position, Quaternion.identity, target.transform);
+        Play3dAudio(teleportSFX);
+
+        // A player entering in Versus mode moves every player in playerList to the target;
+        // anything else moves only the object that entered.
+        if (obj.GetComponent<CCPlayer>()!=null && CCGameManager.GetInstance().gameMode == GameModes.Versus)
+        {
+            CCGameManager.GetInstance().playerList.ForEach(tmp => tmp.transform.position = target.transform.position);
+        }
+        else
+            obj.transform.position = target.transform.position;
+    }
+}
