@@ -19,9 +19,9 @@ public class CCTeleport : CCObject
         poolManager.Spawn(teleportParticle, target.position, Quaternion.identity, target.transform);
         Play3dAudio(teleportSFX);
 
-        // A player entering in Versus mode moves every player in playerList to the target;
+        // A player entering in deathmatch mode moves every player in playerList to the target;
         // anything else moves only the object that entered.
-        if (obj.GetComponent<CCPlayer>()!=null && CCGameManager.GetInstance().gameMode == GameModes.Versus)
+        if (obj.GetComponent<CCPlayer>()!=null && CCGameManager.GetInstance().gameMode == CCGameManager.GameMode.DEATHMATCH)
         {
             CCGameManager.GetInstance().playerList.ForEach(tmp => tmp.transform.position = target.transform.position);
         }

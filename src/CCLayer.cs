@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CCLayer
+{
+	public GameObject layerGameObject;
+}
