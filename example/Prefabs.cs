@@ -99,6 +99,7 @@ public static class Prefabs {
 		Particle("SpawnParticle");
 		Particle("DeathParticle");
 		Particle("Smoke");
+		Resources.Register("Stoneage", Clip("Stoneage")); // the levels' music
 
 		// weapons: the player's pistol and the one an item box holds
 		CCBullet bullet = Bullet("Bullet", 0.25f, new Vector2(200, 100));
@@ -167,6 +168,7 @@ public static class Prefabs {
 		teleport.teleportSFX = Clip("teleport");
 		teleport.teleportParticle = all["Smoke"].GetComponent<ParticleSystem>();
 		Make("Target").AddComponent<CCTarget>();
+		Box(Make("OneWayPlatform", null, "OneWayPlatform"), 3, 0.5f, 1.5f, -0.25f);
 
 		CCMovablePlatform platform = Obj<CCMovablePlatform>("MovablePlatform", 3, 0.5f, false, "Ground");
 		platform.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;

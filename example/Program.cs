@@ -17,6 +17,7 @@ public static class Host {
 		Prefabs.Register();
 		Scenes.Register();
 		pad1 = new InputDevice("Gamepad 1");
+		pad2 = null;
 		InputManager.AttachDevice(pad1);
 	}
 
@@ -47,13 +48,13 @@ public static class Host {
 	public static void Click(string objectName, string method) {
 		GameObject go = Engine.LiveObjects.Where(o => o.name == objectName).OrderBy(o => o.activeInHierarchy ? 0 : 1).FirstOrDefault();
 		if (go == null) { Console.WriteLine("no object " + objectName); return; }
-		go.SendMessage(method);
+		Engine.RunInFrame(() => go.SendMessage(method));
 	}
 
 	/// What the screen shows: scene, pause state, active texts and sprites, players.
 	public static string Screen() {
 		StringBuilder s = new StringBuilder("scene " + Application.loadedLevelName);
-		if (CCGameManager.GetInstance() != null) s.Append(" paused " + CCGameManager.GetInstance().paused);
+		if (GameObject.FindGameObjectWithTag("_GAME_MANAGER") != null) s.Append(" paused " + CCGameManager.GetInstance().paused);
 		s.AppendLine();
 		foreach (GameObject go in Engine.LiveObjects.Where(o => o.activeInHierarchy && !Closed(o.transform))) {
 			foreach (UILabel l in go.GetComponents<UILabel>()) if (l.enabled) s.AppendLine("  " + go.name + ": " + l.text.Replace("\n", " "));

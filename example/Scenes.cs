@@ -225,6 +225,7 @@ public static class Scenes {
 		for (int i = 0; i < keys; i++) {
 			string key = ((CCKey.KeyType)i).ToString();
 			items.icons[i] = Sprite(items.gameObject, "KeyIcon" + key, "key_" + key);
+			items.icons[i].enabled = false;
 			items.counts[i] = Text(items.gameObject, "KeyCount" + key);
 		}
 		gui.itemGrid = items;
@@ -270,7 +271,7 @@ public static class Scenes {
 		missions.finishAndMissionsInfoTabManager = finishTabs;
 		GameObject results = Content(finishTabs, 0);
 		missions.finishInfoOverlayTitle = Text(results, "FinishTitle");
-		GameObject panelObject = Obj("FinishPanel", results);
+		GameObject panelObject = Obj("FinishPanel", finishTabs.gameObject);
 		Animator clips = panelObject.AddComponent<Animator>();
 		clips.AddClip("Star1", "ActivateStar1");
 		clips.AddClip("Star2", "ActivateStar2");

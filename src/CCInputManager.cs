@@ -29,7 +29,7 @@ public class CCInputManager : MonoBehaviour {
         // Detaching a controller removes the player bound to it.
         InputManager.OnDeviceDetached += obj =>
         {
-            CCGameManager.GetInstance().playerList.ForEach(player =>
+            new List<CCPlayer>(CCGameManager.GetInstance().playerList).ForEach(player =>
             {
                 if (player.inputDevice == obj)
                 {

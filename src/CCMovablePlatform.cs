@@ -163,6 +163,7 @@ public class CCMovablePlatform : CCObject {
     	if(startByCollision) {
     		activated = true;
     	}
+    	StartDissolve();
     }
 
     public override void OnCollisionEnterCCObject (CCObject obj, Collision2D coll)

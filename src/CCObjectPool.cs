@@ -16,18 +16,25 @@ public class CCObjectPool : MonoBehaviour {
 		} else {
 			obj = Instantiate(prefab, position, rotation) as CCPoolObject;
 			obj.gameObject.name = prefab.gameObject.name;
-			obj.pooled = true;
+			foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
+				part.pooled = true;
+			}
 		}
 		obj.transform.parent = parent;
 		obj.transform.position = position;
 		obj.transform.rotation = rotation;
 		obj.gameObject.SetActive(true);
-		obj.OnSpawn();
+		// Every pooled part of the object (a spear is also a bullet) starts its shot afresh.
+		foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
+			part.OnSpawn();
+		}
 		return obj;
 	}
 
 	public void Despawn(CCPoolObject obj) {
-		obj.OnDespawn();
+		foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
+			part.OnDespawn();
+		}
 		obj.gameObject.SetActive(false);
 		obj.transform.parent = transform;
 		freeObjects.Add(obj);

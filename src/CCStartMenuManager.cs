@@ -66,10 +66,12 @@ public class CCStartMenuManager : MonoBehaviour, CCInfoOverlayListener
 
     public void OpenMultiplayer()
     {
+        multiplayerPanel.OpenOverlayWithFirstTab();
     }
 
     public void CloseMultiplayer()
     {
+        multiplayerPanel.CloseOverlay();
     }
 
     public void OpenSettings()

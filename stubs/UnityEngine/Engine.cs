@@ -38,6 +38,12 @@ namespace UnityEngine {
 			Random.InitState(0);
 		}
 
+		/// Runs a host action as scripts run in a frame (a UI click): a scene load waits for its end.
+		public static void RunInFrame(Action action) {
+			inFrame = true;
+			try { action(); } finally { inFrame = false; }
+			if (pendingLevel >= 0) { int l = pendingLevel; pendingLevel = -1; LoadNow(l); }
+		}
 		public static void Step(int frames) { for (int i = 0; i < frames && !quit; i++) Step(); }
 		public static void Step() {
 			inFrame = true;

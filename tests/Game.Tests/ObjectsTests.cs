@@ -1,0 +1,190 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ObjectsTests : GameTest {
+	static CCPlayer P { get { return Game.playerList[0]; } }
+
+	static void Play(string map) {
+		Load("Game", map, 30);
+		Host.Click("MissionOverlay", "Close");
+	}
+
+	static void Put(float x, float y) { P.transform.position = new Vector3(x, y, 0); }
+
+	static GameObject[] Live(string name) { return Engine.LiveObjects.Where(o => o.name == name && o.activeInHierarchy).ToArray(); }
+
+	static int Coins { get { return Game.statsManager.GetPlayerCollectedCoins(); } }
+
+	[Fact]
+	public void CollectiblesCountOnceAndTheItemBoxArmsThePlayer() {
+		Play("level1.tmx");
+		GameObject coin = GameObject.Find("Coin1");
+		Run("hold DPadRight");
+		while (Coins == 0) Engine.Step();
+		float y = coin.transform.position.y;
+		Engine.Step(5);
+		Assert.True(coin.transform.position.y > y + 1);
+		Engine.Step(90);
+		Assert.Equal(50, Coins);
+		Assert.Equal("Laser", P.weapon.bullet.name);
+		Assert.Null(GameObject.Find("ItemBox1"));
+		Assert.Contains("KeyCountStoneage: 1", Host.Screen());
+		Put(19.5f, -10);
+		Engine.Step(3);
+		Assert.True(Game.statsManager.GetPlayerCollectedDiamond());
+	}
+
+	[Fact]
+	public void AnItemBoxWithAnUnknownNameGivesNothingAndKeysFormAMultiset() {
+		Play("level1.tmx");
+		Find<CCItemBox>("ItemBox1").contain = "Nothing";
+		Run("hold DPadRight", "frames 130");
+		Assert.Equal("Bullet", P.weapon.bullet.name);
+		Assert.Null(GameObject.Find("ItemBox1"));
+		Game.PlayerCollectKey(CCKey.KeyType.Stoneage);
+		Assert.Contains("KeyCountStoneage: 2", Host.Screen());
+		Game.PlayerConsumeKey(CCKey.KeyType.Stoneage);
+		Assert.True(Game.PlayerHasRightKey(CCKey.KeyType.Stoneage));
+		Game.PlayerConsumeKey(CCKey.KeyType.Stoneage);
+		Assert.False(Game.PlayerHasRightKey(CCKey.KeyType.Stoneage));
+		Assert.DoesNotContain("KeyIconStoneage", Host.Screen());
+	}
+
+	[Fact]
+	public void ACoinBulkBurstsEightPooledCoinsCollectedLater() {
+		Load("Game", "level2.tmx", 20);
+		Assert.Equal(8, Engine.LiveObjects.Count(o => o.name == "Coin" && o.activeInHierarchy && o.GetComponent<CCCoin>().pooled));
+		Engine.Step(8);
+		Assert.Equal(0, Coins);
+		Engine.Step(50);
+		Assert.Equal(80, Coins);
+	}
+
+	[Fact]
+	public void ASwitchBreaksTheDoorOnceAndShakesTheCamera() {
+		Play("level2.tmx");
+		Run("hold DPadRight", "frames 26", "release DPadRight", "frames 3", "press Action3");
+		Assert.Null(GameObject.Find("Door1"));
+		Assert.NotNull(Game.gameCamera.GetComponent<iTween>());
+		Assert.Empty(Live("Bullet"));
+		Run("hold DPadRight", "frames 60");
+		Assert.True(P.transform.position.x > 9);
+	}
+
+	[Fact]
+	public void PlatformsFollowTheirTargetsCarryRidersAndDissolve() {
+		Load("Game", "level2.tmx", 30);
+		CCMovablePlatform pl = Find<CCMovablePlatform>("Platform1");
+		Host.Click("MissionOverlay", "Close");
+		Engine.Step();
+		Assert.Equal(12, pl.transform.position.x, 3);
+		Put(13, -4);
+		Engine.Step(30);
+		Assert.Equal(pl.transform, P.transform.parent);
+		float x = P.transform.position.x;
+		Engine.Step(90);
+		Assert.Equal(16, pl.transform.position.x, 3);
+		Assert.True(P.transform.position.x > x + 1);
+		Engine.Step(90);
+		Assert.True(pl.transform.position.x < 15.5f);
+		Put(21, -4);
+		Engine.Step(100);
+		Assert.Null(GameObject.Find("Platform2"));
+		Assert.Null(P.transform.parent);
+	}
+
+	[Fact]
+	public void TrampolineTeleportTrapHangingRock() {
+		Play("level2.tmx");
+		while (Live("Spear").Length == 0) Engine.Step();
+		GameObject spear = Live("Spear")[0];
+		Engine.Step();
+		Assert.True(spear.rigidbody2D.velocity.x < -10);
+		Put(23.5f, -8.8f);
+		Engine.Step(20);
+		Assert.Equal(0, P.rigidbody2D.velocity.y, 3);
+		Put(23.5f, -7);
+		float top = -20;
+		for (int i = 0; i < 40; i++) { Engine.Step(); top = Mathf.Max(top, P.rigidbody2D.velocity.y); }
+		Assert.True(top > 0);
+		Put(26.5f, -9.5f);
+		Engine.Step(3);
+		Assert.Equal(29, P.transform.position.x, 3);
+		CCHangingObject hang = Find<CCHangingObject>("HangingObject1");
+		HingeJoint2D[] links = hang.GetComponentsInChildren<HingeJoint2D>();
+		Assert.Equal(4, links.Length);
+		Assert.Equal(hang.rigidbody2D, links[0].connectedBody);
+		Assert.Equal(links[2].rigidbody2D, links[3].connectedBody);
+		Put(17.3f, -10);
+		Engine.Step(3);
+		Assert.False(P.ready);
+		Assert.True(P.rigidbody2D.velocity.x < 0);
+		while (Live("Spear").Length == 0) Engine.Step();
+		Assert.Same(spear, Live("Spear").Single());
+	}
+
+	[Fact]
+	public void EnemyPatrolsTurnsAtWallsAttacksAndDiesWithLoot() {
+		Play("level1.tmx");
+		Put(22, -10);
+		Engine.Step(60);
+		Assert.False(P.ready);
+		Assert.True(P.rigidbody2D.velocity.x < 0);
+		CCEnemy e = Find<CCEnemy>("Enemy1");
+		for (int i = 0; i < 300 && !e.facingRight; i++) Engine.Step();
+		Assert.True(e.facingRight);
+		Assert.True(e.transform.position.x < 18.5f);
+		Engine.Step(35);
+		Put(e.transform.position.x + 3, -10);
+		Run("press DPadLeft", "frames 5");
+		Assert.True(e.playerSpotted && e.playerInAttackRange);
+		Engine.Step(13);
+		Assert.Contains(Live("Bullet"), b => b.GetComponent<CCBullet>().shooter == e.gameObject);
+		Run("press Action3", "frames 6");
+		Assert.Equal(1.75f, e.lives);
+		Assert.Equal(0, e.GetComponent<CCEnemySpine>().skeletonAnimation.skeleton.g);
+		e.lives = 0.25f;
+		Vector3 at = e.transform.position;
+		Run("frames 12", "press Action3", "frames 6");
+		Assert.Null(GameObject.Find("Enemy1"));
+		Assert.Equal(1, Game.statsManager.GetPlayerKillCount());
+		Assert.NotEmpty(Live("DeathParticle"));
+		Assert.Equal(at.y + 1, GameObject.Find("CoinBulk(Clone)").transform.position.y, 1);
+	}
+
+	[Fact]
+	public void BulletsHitTheBoxOnceEachReturnToThePoolAndEndPastRange() {
+		Play("level1.tmx");
+		Put(14, -10);
+		Engine.Step(3);
+		CCBox box = Find<CCBox>("Box1");
+		Run("press Action3", "frames 20");
+		Assert.Equal(0.25f, box.lives, 3);
+		GameObject bullet = Engine.LiveObjects.Single(o => o.name == "Bullet");
+		Assert.False(bullet.activeSelf);
+		Assert.True(bullet.rigidbody2D.isKinematic);
+		Run("press Action3", "frames 20");
+		Assert.Null(GameObject.Find("Box1"));
+		Assert.Single(Engine.LiveObjects, o => o.name == "Smoke-Pool");
+		Run("press Action3", "frames 5");
+		Assert.Same(bullet, Live("Bullet").Single());
+		Assert.False(bullet.rigidbody2D.isKinematic);
+		Put(21, -5.9f);
+		Run("frames 10", "press Action3", "frames 50");
+		Assert.False(bullet.activeSelf);
+		P.weapon.range = 0;
+		Run("press Action3", "frames 50");
+		Assert.True(bullet.activeSelf && bullet.transform.position.x > P.transform.position.x + 10);
+	}
+
+	[Fact]
+	public void PoolsTakeCloneNamesToThePrefabsPool() {
+		Play("level1.tmx");
+		ParticleSystem smoke = Prefabs.all["Smoke"].GetComponent<ParticleSystem>();
+		ParticleSystem clone = Object.Instantiate(smoke) as ParticleSystem;
+		Game.poolManager.Spawn(smoke, Vector3.zero, Quaternion.identity);
+		Game.poolManager.Spawn(clone, Vector3.zero, Quaternion.identity);
+		Assert.Single(Engine.LiveObjects, o => o.name == "Smoke-Pool");
+	}
+}
