@@ -85,10 +85,11 @@ public class CCObject : CCReflection {
 		DoFlip();
 	}
 
+	/// <summary>
+	/// Turns the object half around its y axis, so children and the enemies' rays face the other way.
+	/// </summary>
 	public virtual void DoFlip() {
-		Vector3 scale = transform.localScale;
-		scale.x *= -1;
-		transform.localScale = scale;
+		transform.rotation = transform.rotation * Quaternion.Euler(0, 180, 0);
 	}
 
 	public void Play3dAudio(AudioClip clip) {

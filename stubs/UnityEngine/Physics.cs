@@ -10,7 +10,7 @@ namespace UnityEngine {
 		public bool isKinematic;
 		internal Vector2 lastVelocity;
 		public void AddForce(Vector2 force) { velocity += force / mass * 0.02f; }
-		public void AddRelativeForce(Vector2 force) { AddForce((Vector2)(transform.rotation * (Vector3)force)); }
+		public void AddRelativeForce(Vector2 force) { AddForce((Vector2)(Quaternion.Euler(0, 0, transform.eulerAngles.z) * (Vector3)force)); }
 		public void AddForceAtPosition(Vector2 force, Vector2 position) { AddForce(force); }
 		public Vector2 GetRelativePointVelocity(Vector2 relativePoint) { return velocity; }
 	}
@@ -62,9 +62,22 @@ namespace UnityEngine {
 		internal override Vector2 LocalSize { get { return Max - Min; } }
 	}
 
+	// Holds its body at the distance it first had from the connected body: enough for a chain to hang and swing.
 	public class HingeJoint2D : Component {
 		public Rigidbody2D connectedBody;
 		public Vector2 anchor;
+		float length = -1;
+		internal void Hold() {
+			Rigidbody2D b = rigidbody2D;
+			if (connectedBody == null || b == null || b.isKinematic) return;
+			Vector2 d = (Vector2)(transform.position - connectedBody.transform.position);
+			if (length < 0) length = d.magnitude;
+			if (d.magnitude <= length) return;
+			Vector2 n = d.normalized;
+			transform.position = connectedBody.transform.position + (Vector3)(n * length);
+			float outward = b.velocity.x * n.x + b.velocity.y * n.y;
+			if (outward > 0) b.velocity -= n * outward;
+		}
 	}
 
 	public struct ContactPoint2D {
@@ -121,6 +134,7 @@ namespace UnityEngine {
 				b.lastVelocity = b.velocity;
 				b.transform.position += (Vector3)(b.velocity * dt);
 			}
+			foreach (HingeJoint2D j in Engine.Active().SelectMany(o => o.comps.OfType<HingeJoint2D>()).ToList()) j.Hold();
 			List<Collider2D> all = Colliders();
 			Dictionary<Collider2D, Rigidbody2D> body = all.ToDictionary(c => c, c => c.attachedRigidbody);
 			foreach (Collider2D a in all) {

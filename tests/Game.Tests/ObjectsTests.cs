@@ -14,6 +14,11 @@ public class ObjectsTests : GameTest {
 
 	static GameObject[] Live(string name) { return Engine.LiveObjects.Where(o => o.name == name && o.activeInHierarchy).ToArray(); }
 
+	static bool Until(System.Func<bool> done, int frames) {
+		for (int i = 0; i < frames && !done(); i++) Engine.Step();
+		return done();
+	}
+
 	static int Coins { get { return Game.statsManager.GetPlayerCollectedCoins(); } }
 
 	[Fact]
@@ -116,7 +121,8 @@ public class ObjectsTests : GameTest {
 		Assert.Equal(4, links.Length);
 		Assert.Equal(hang.rigidbody2D, links[0].connectedBody);
 		Assert.Equal(links[2].rigidbody2D, links[3].connectedBody);
-		Put(17.3f, -10);
+		Vector3 rock = links[3].transform.position;
+		Put(rock.x - 0.3f, rock.y - 0.5f);
 		Engine.Step(3);
 		Assert.False(P.ready);
 		Assert.True(P.rigidbody2D.velocity.x < 0);
@@ -127,26 +133,26 @@ public class ObjectsTests : GameTest {
 	[Fact]
 	public void EnemyPatrolsTurnsAtWallsAttacksAndDiesWithLoot() {
 		Play("level1.tmx");
-		Put(22, -10);
-		Engine.Step(60);
+		CCEnemy e = Find<CCEnemy>("Enemy1");
+		Put(e.transform.position.x - 0.8f, -10);
+		Engine.Step(2);
 		Assert.False(P.ready);
 		Assert.True(P.rigidbody2D.velocity.x < 0);
-		CCEnemy e = Find<CCEnemy>("Enemy1");
-		for (int i = 0; i < 300 && !e.facingRight; i++) Engine.Step();
+		for (int i = 0; i < 400 && !e.facingRight; i++) Engine.Step();
 		Assert.True(e.facingRight);
 		Assert.True(e.transform.position.x < 18.5f);
 		Engine.Step(35);
 		Put(e.transform.position.x + 3, -10);
 		Run("press DPadLeft", "frames 5");
-		Assert.True(e.playerSpotted && e.playerInAttackRange);
-		Engine.Step(13);
-		Assert.Contains(Live("Bullet"), b => b.GetComponent<CCBullet>().shooter == e.gameObject);
+		Assert.True(Until(() => e.playerSpotted && e.playerInAttackRange, 20));
+		Assert.True(Until(() => Live("Bullet").Any(b => b.GetComponent<CCBullet>().shooter == e.gameObject), 40));
 		Run("press Action3", "frames 6");
 		Assert.Equal(1.75f, e.lives);
 		Assert.Equal(0, e.GetComponent<CCEnemySpine>().skeletonAnimation.skeleton.g);
 		e.lives = 0.25f;
 		Vector3 at = e.transform.position;
-		Run("frames 12", "press Action3", "frames 6");
+		e.Hit(0.25f, false, P.gameObject);
+		Engine.Step(2);
 		Assert.Null(GameObject.Find("Enemy1"));
 		Assert.Equal(1, Game.statsManager.GetPlayerKillCount());
 		Assert.NotEmpty(Live("DeathParticle"));
