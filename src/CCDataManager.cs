@@ -43,15 +43,12 @@ public static class CCDataManager
 	public static void SaveSoundMutedSettings(bool muted) { SetInt("soundMuted", muted ? 1 : 0); }
 	public static bool LoadSoundMutedSettings() { return GetFlag("soundMuted", false); }
 
-	public static void SaveFullScreenSettings(bool fullScreen) { SetInt("fullScreen", fullScreen ? 1 : 0); }
 	public static bool LoadFullScreenSettings() { return GetFlag("fullScreen", true); }
 
 	public static void SaveResolution(int width, int height) {
 		PlayerPrefs.SetInt("resolutionWidth", width);
 		SetInt("resolutionHeight", height);
 	}
-	public static int LoadResolutionWidth() { return PlayerPrefs.GetInt("resolutionWidth"); }
-	public static int LoadResolutionHeight() { return PlayerPrefs.GetInt("resolutionHeight"); }
 
 	public static void SaveSkinForPlayer(int player, string skin) {
 		PlayerPrefs.SetString("skin" + player, skin);

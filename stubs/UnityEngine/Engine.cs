@@ -248,7 +248,6 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float time, deltaTime = 1f / 60, timeScale = 1;
-		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
 	}
 

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute {
 		internal Type m_Type0, m_Type1;
@@ -56,7 +55,6 @@ namespace UnityEngine {
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
 		public static void SetString(string key, string value) { prefs[key] = value; }
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
 		public static void DeleteAll() { prefs.Clear(); }
 		// One key a line: type letter, tab, key, tab, value (strings escaped).
 		public static void Save() {
@@ -79,7 +77,6 @@ namespace UnityEngine {
 
 	public class Renderer : Behaviour {
 		public Material material;
-		public int sortingOrder;
 	}
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
@@ -117,17 +114,11 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool mute, loop;
-		public float volume = 1;
 		bool playing;
 		double end;
 		public bool isPlaying { get { return playing && (loop || Engine.time < end); } }
 		public void Play() { playing = true; end = Engine.time + (clip != null ? clip.length : 0); }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-		public void PlayOneShot(AudioClip c, float volumeScale) {
-			double e = Engine.time + (c != null ? c.length : 0);
-			if (!isPlaying || !loop) { end = Math.Max(isPlaying ? end : 0, e); playing = true; }
-		}
 	}
 
 	public class ParticleSystem : Component {
@@ -189,7 +180,6 @@ namespace UnityEngine {
 	public static class Gizmos {
 		public static Color color;
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 
 	public static class Caching { public static bool CleanCache() { return true; } }

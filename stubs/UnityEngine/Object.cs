@@ -34,7 +34,6 @@ namespace UnityEngine {
 			for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
 			return (Object[])a;
 		}
-		public static Object FindObjectOfType(Type type) { Object[] a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
 
 		public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }

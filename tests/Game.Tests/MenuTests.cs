@@ -14,7 +14,7 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void StartMenuSettingsApplySaveAndSwitchTabs() {
 		CCDataManager.SaveMusicMutedSettings(true);
-		CCDataManager.SaveFullScreenSettings(false);
+		PlayerPrefs.SetInt("fullScreen", 0);
 		SoundManager.MuteSFX(true);
 		Screen.fullScreen = true;
 		Load("StartMenu");
@@ -47,7 +47,7 @@ public class MenuTests : GameTest {
 		Find<CCStartMenuManager>("StartMenu").resolutionSettings.width = 800;
 		Run("press Action2");
 		Assert.True(MenuShown);
-		Assert.Equal(800, CCDataManager.LoadResolutionWidth());
+		Assert.Equal(800, PlayerPrefs.GetInt("resolutionWidth"));
 		Assert.Equal(800, Screen.width);
 		Assert.False(Screen.fullScreen);
 
