@@ -7,7 +7,9 @@ namespace UnityEngine {
 	public class Rigidbody2D : Component {
 		public Vector2 velocity;
 		public float gravityScale = 1, mass = 1;
-		public bool isKinematic;
+		[SerializeField] bool kinematic;
+		// As the engine of that time: a kinematic body keeps no velocity.
+		public bool isKinematic { get { return kinematic; } set { kinematic = value; if (value) velocity = Vector2.zero; } }
 		internal Vector2 lastVelocity;
 		public void AddForce(Vector2 force) { velocity += force / mass * 0.02f; }
 		public void AddRelativeForce(Vector2 force) { AddForce((Vector2)(Quaternion.Euler(0, 0, transform.eulerAngles.z) * (Vector3)force)); }

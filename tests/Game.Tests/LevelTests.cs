@@ -13,7 +13,7 @@ public class LevelTests : GameTest {
 		Load("Game", "level2.tmx", 30);
 		CCTrampoline tramp = Obj<CCTrampoline>("Trampoline1");
 		Assert.Equal(new Vector3(23, -9, 0), tramp.transform.position);
-		Assert.Equal(new Vector2(0, 800), tramp.force);
+		Assert.Equal(new Vector2(0, 1400), tramp.force);
 		Assert.Equal(CCShootingTrap.Orientation.LEFT, Obj<CCShootingTrap>("Trap1").orientation);
 		Assert.False(Obj<CCEnemy>("Enemy1").facingRight);
 		CCSwitch sw = Obj<CCSwitch>("Switch1");

@@ -118,10 +118,10 @@ public class ObjectsTests : GameTest {
 		Assert.Equal(29, P.transform.position.x, 3);
 		CCHangingObject hang = Find<CCHangingObject>("HangingObject1");
 		HingeJoint2D[] links = hang.GetComponentsInChildren<HingeJoint2D>();
-		Assert.Equal(4, links.Length);
+		Assert.Equal(7, links.Length);
 		Assert.Equal(hang.rigidbody2D, links[0].connectedBody);
-		Assert.Equal(links[2].rigidbody2D, links[3].connectedBody);
-		Vector3 rock = links[3].transform.position;
+		Assert.Equal(links[5].rigidbody2D, links[6].connectedBody);
+		Vector3 rock = links[6].transform.position;
 		Put(rock.x - 0.3f, rock.y - 0.5f);
 		Engine.Step(3);
 		Assert.False(P.ready);
