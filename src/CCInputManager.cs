@@ -164,7 +164,7 @@ public class CCInputManager : MonoBehaviour {
         CCSwitch[] switches = FindObjectsOfType(typeof(CCSwitch)) as CCSwitch[];
         bool hasSwitchedThatPlayer = false;
         foreach (CCSwitch @switch in switches) {
-            hasSwitchedThatPlayer = @switch.PlayerUseSwitch(player);
+            hasSwitchedThatPlayer |= @switch.PlayerUseSwitch(player);
         }
         return hasSwitchedThatPlayer;
     }

@@ -193,4 +193,49 @@ public class ObjectsTests : GameTest {
 		Game.poolManager.Spawn(clone, Vector3.zero, Quaternion.identity);
 		Assert.Single(Engine.LiveObjects, o => o.name == "Smoke-Pool");
 	}
+
+	static string Map(string mode, string objs) {
+		return WriteMap("ob_" + mode + ".tmx", "<map width='40' height='12' tilewidth='32' tileheight='32'><properties><property name='gameMode' value='" + mode +
+			"'/></properties><tileset firstgid='1' name='t' tilewidth='32' tileheight='32'><image source='tiles.png' width='64' height='64'/></tileset>" +
+			"<objectgroup name='Collision'><object x='0' y='320' width='1280' height='64'/></objectgroup><objectgroup name='Objects'>" + objs + "</objectgroup></map>");
+	}
+
+	static string O(string n, string t, int x, params string[] p) {
+		string s = "";
+		for (int i = 0; i < p.Length; i += 2) s += "<property name='" + p[i] + "' value='" + p[i + 1] + "'/>";
+		return "<object name='" + n + "' type='" + t + "' x='" + x + "' y='288'><properties>" + s + "</properties></object>";
+	}
+
+	[Fact]
+	public void SwitchesAdvanceAPlatformSearchTurnsAndShotsPush() {
+		Play(Map("normal", O("Sp", "PlayerSpawnPosition", 64) + O("S1", "Switch", 64, "target", "P") + O("P", "MovablePlatform", 192, "target", "T1", "activated", "false", "speed", "4") +
+			O("T1", "Target", 256, "target", "T2") + O("T2", "Target", 320) + O("E", "Enemy", 1024, "walkSpeed", "0") + O("S2", "Switch", 1184)));
+		Transform pl = GameObject.Find("P").transform;
+		Engine.Step(10);
+		Assert.Equal(6, pl.position.x, 3);
+		Run("press Action3", "frames 40");
+		Assert.Equal(0, Game.statsManager.GetPlayerShootCount());
+		Assert.Equal(8, pl.position.x, 3);
+		Run("press Action3", "frames 40");
+		Assert.Equal(10, pl.position.x, 3);
+		CCEnemy e = Find<CCEnemy>("E");
+		bool r = e.facingRight;
+		Assert.True(Until(() => e.facingRight != r, 190));
+		Engine.Step(170);
+		Assert.NotEqual(r, e.facingRight);
+		Assert.True(Until(() => e.facingRight == r, 20));
+		Put(29, -10);
+		Run("frames 3", "press Action3");
+		Assert.True(Until(() => e.rigidbody2D.velocity.y > 0, 20));
+	}
+
+	[Fact]
+	public void InDeathmatchATeleportedPlayerBringsAll() {
+		Load("Game", Map("deathmatch", O("A", "PlayerSpawnPosition", 64) + O("B", "PlayerSpawnPosition", 512) + O("Tp", "Teleport", 800, "target", "X") + O("X", "Target", 960)), 30);
+		Run("pad2 press Action1", "frames 30");
+		Assert.Equal(2, Game.playerList.Count);
+		Put(25, -10);
+		Engine.Step(3);
+		Assert.All(Game.playerList, p => Assert.Equal(30, p.transform.position.x, 3));
+	}
 }
