@@ -125,8 +125,7 @@ public static class Prefabs {
 		p.deathSFX = Clip("death");
 
 		// map objects, by the type names the maps use
-		GameObject spawn = Make("PlayerSpawnPosition", "PlayerSpawnPosition");
-		spawn.AddComponent<CCTutorial>();
+		Make("PlayerSpawnPosition", "PlayerSpawnPosition");
 
 		CCCoin coin = Obj<CCCoin>("Coin", 0.8f, 0.8f, true, "Item");
 		Object.Destroy(coin.GetComponent<BoxCollider2D>());
@@ -141,12 +140,10 @@ public static class Prefabs {
 
 		Obj<CCDiamond>("Diamond", 1, 1, true, "Item").collectSFX = Clip("diamond");
 
-		foreach (CCKey.KeyType type in System.Enum.GetValues(typeof(CCKey.KeyType))) {
-			CCKey key = Obj<CCKey>(type == CCKey.KeyType.Stoneage ? "Key" : "Key" + type, 1, 1, true, "Item");
-			key.keyType = type;
-			key.collectSFX = Clip("key");
-			key.collectParticle = all["Smoke"].GetComponent<ParticleSystem>();
-		}
+		CCKey key = Obj<CCKey>("Key", 1, 1, true, "Item");
+		key.keyType = CCKey.KeyType.Stoneage;
+		key.collectSFX = Clip("key");
+		key.collectParticle = all["Smoke"].GetComponent<ParticleSystem>();
 
 		CCBox box = Obj<CCBox>("Box", 1, 1, false, "Ground");
 		box.destroySFX = Clip("box");
