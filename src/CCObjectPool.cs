@@ -1,29 +1,19 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Instances of one prefab: despawned ones wait inactive under the pool and are reused first.
 /// </summary>
-public class CCObjectPool : MonoBehaviour {
-	private List<CCPoolObject> freeObjects = new List<CCPoolObject>();
+public class CCObjectPool : CCPool<CCPoolObject> {
 
 	public CCPoolObject Spawn(CCPoolObject prefab, Vector2 position, Quaternion rotation, Transform parent) {
-		freeObjects.RemoveAll(o => o == null);
-		CCPoolObject obj;
-		if (freeObjects.Count > 0) {
-			obj = freeObjects[freeObjects.Count - 1];
-			freeObjects.RemoveAt(freeObjects.Count - 1);
-		} else {
-			obj = Instantiate(prefab, position, rotation) as CCPoolObject;
-			obj.gameObject.name = prefab.gameObject.name;
-			foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
+		CCPoolObject obj = Take(() => {
+			CCPoolObject made = Instantiate(prefab, position, rotation) as CCPoolObject;
+			made.gameObject.name = prefab.gameObject.name;
+			foreach (CCPoolObject part in made.GetComponents<CCPoolObject>()) {
 				part.pooled = true;
 			}
-		}
-		obj.transform.parent = parent;
-		obj.transform.position = position;
-		obj.transform.rotation = rotation;
-		obj.gameObject.SetActive(true);
+			return made;
+		}, parent, position, rotation);
 		// Every pooled part of the object (a spear is also a bullet) starts its shot afresh.
 		foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
 			part.OnSpawn();
@@ -35,15 +25,6 @@ public class CCObjectPool : MonoBehaviour {
 		foreach (CCPoolObject part in obj.GetComponents<CCPoolObject>()) {
 			part.OnDespawn();
 		}
-		obj.gameObject.SetActive(false);
-		obj.transform.parent = transform;
-		freeObjects.Add(obj);
-	}
-
-	public void DestroyChildren() {
-		foreach (Transform child in transform) {
-			Destroy(child.gameObject);
-		}
-		freeObjects.Clear();
+		Return(obj);
 	}
 }
