@@ -37,16 +37,16 @@ public static class Host {
 			case "release": pad.GetControl(a[1]).SetValue(0f); break;
 			case "press": pad.GetControl(a[1]).SetValue(1f); Engine.Step(); pad.GetControl(a[1]).SetValue(0f); break;
 			case "detach": InputManager.DetachDevice(pad); break;
-			case "click": Click(a[1], a[2]); break;
+			case "click": Click(a[1], a[2], a.Length > 3 ? int.Parse(a[3]) : 1); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + line); break;
 		}
 		return !Engine.quit;
 	}
 
-	/// As a UI button does: calls the method on the behaviours of the named object.
-	public static void Click(string objectName, string method) {
-		GameObject go = Engine.LiveObjects.Where(o => o.name == objectName).OrderBy(o => o.activeInHierarchy ? 0 : 1).FirstOrDefault();
+	/// As a UI button does: calls the method on the behaviours of the n-th object of that name, active ones first.
+	public static void Click(string objectName, string method, int n = 1) {
+		GameObject go = Engine.LiveObjects.Where(o => o.name == objectName).OrderBy(o => o.activeInHierarchy ? 0 : 1).Skip(n - 1).FirstOrDefault();
 		if (go == null) { Console.WriteLine("no object " + objectName); return; }
 		Engine.RunInFrame(() => go.SendMessage(method));
 	}

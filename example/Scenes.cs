@@ -74,14 +74,17 @@ public static class Scenes {
 		return root;
 	}
 
-	/// An overlay with its open and close clips, and a tab manager over the given tab panels.
+	/// An overlay with its open and close clips, and a tab manager over the given tab panels. The panels sit
+	/// under one page object that the open clip switches on and the close clip off.
 	static CCInfoTabManager Overlay(GameObject parent, string name, params string[] tabs) {
 		GameObject go = Obj(name, parent);
+		GameObject pages = Obj(name + "Pages", go);
+		pages.SetActive(false);
 		CCInfoOverlay overlay = go.AddComponent<CCInfoOverlay>();
 		overlay.paperSound = Prefabs.Clip("paper");
 		Animator animator = go.AddComponent<Animator>();
-		animator.AddClip("Open", "BeforeOpeningOverlay", "PlayPaperSound", "AfterOpeningOverlay");
-		animator.AddClip("Close", "BeforeClosingOverlay", "AfterClosingOverlay");
+		animator.AddClip("Open", pages, true, "BeforeOpeningOverlay", "PlayPaperSound", "AfterOpeningOverlay");
+		animator.AddClip("Close", pages, false, "BeforeClosingOverlay", "AfterClosingOverlay");
 		CCInfoTabManager manager = go.AddComponent<CCInfoTabManager>();
 		manager.infoOverlay = overlay;
 		manager.tabItemGrid = Obj(name + "Tabs", go).AddComponent<UIGrid>();
@@ -90,7 +93,7 @@ public static class Scenes {
 		for (int i = 0; i < tabs.Length; i++) {
 			manager.fullTab[i] = new CCInfoFullTab();
 			manager.fullTab[i].tabText = tabs[i];
-			manager.fullTab[i].tabContent = Panel(go, tabs[i] + "Tab");
+			manager.fullTab[i].tabContent = Panel(pages, tabs[i] + "Tab");
 			manager.fullTab[i].tabContent.gameObject.SetActive(false);
 		}
 		return manager;

@@ -47,7 +47,7 @@ public class CCPlayer : CCObject {
 		base.CCFixedUpdate();
 		// The one-way platform passed through comes back once the player is below it.
 		if (passedPlatform != null && (BodyTop() < passedPlatformBottom || Time.time > passedPlatformTimeout)) {
-			passedPlatform.enabled = true;
+			Physics2D.IgnoreCollision(GetComponent<Collider2D>(), passedPlatform, false);
 			passedPlatform = null;
 		}
 	}
@@ -102,7 +102,7 @@ public class CCPlayer : CCObject {
 			passedPlatform = hit.collider;
 			passedPlatformBottom = passedPlatform.bounds.min.y;
 			passedPlatformTimeout = Time.time + 1f;
-			passedPlatform.enabled = false;
+			Physics2D.IgnoreCollision(GetComponent<Collider2D>(), passedPlatform);
 		}
 	}
 

@@ -152,7 +152,8 @@ namespace UnityEngine {
 	}
 	// Clips and states are engine data the host registers (on a prefab they carry over to clones).
 	public class Animator : Behaviour {
-		[Serializable] public class Clip { public string trigger; public string[] events; }
+		// A clip calls its events in order; one that switches an object on does so first, one that switches it off last.
+		[Serializable] public class Clip { public string trigger; public string[] events; public GameObject target; public bool active; }
 		[Serializable] public class State { public string name, whenBool; }
 		[SerializeField] List<Clip> clips = new List<Clip>();
 		[SerializeField] List<State> states = new List<State>();
@@ -161,13 +162,17 @@ namespace UnityEngine {
 		public string lastTrigger { get; private set; }
 
 		public void AddClip(string trigger, params string[] events) { clips.Add(new Clip { trigger = trigger, events = events }); }
+		public void AddClip(string trigger, GameObject target, bool active, params string[] events) { clips.Add(new Clip { trigger = trigger, events = events, target = target, active = active }); }
 		public void AddState(string state, string whenBool) { states.Add(new State { name = state, whenBool = whenBool }); }
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 		public void SetTrigger(string name) {
 			lastTrigger = name;
-			foreach (Clip c in clips.Where(c => c.trigger == name).ToList())
+			foreach (Clip c in clips.Where(c => c.trigger == name).ToList()) {
+				if (c.target != null && c.active) c.target.SetActive(true);
 				foreach (string e in c.events) gameObject.SendMessage(e);
+				if (c.target != null && !c.active) c.target.SetActive(false);
+			}
 		}
 		public void Play(string state) { played = state; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) {

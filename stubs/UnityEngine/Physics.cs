@@ -117,9 +117,16 @@ namespace UnityEngine {
 	public static class Physics2D {
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		internal static Dictionary<Tuple<Collider2D, Collider2D>, bool> contacts = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
+		static HashSet<Tuple<Collider2D, Collider2D>> ignored = new HashSet<Tuple<Collider2D, Collider2D>>();
 		const float Touch = 0.01f;
 
-		internal static void Reset() { gravity = new Vector2(0, -9.81f); contacts.Clear(); }
+		internal static void Reset() { gravity = new Vector2(0, -9.81f); contacts.Clear(); ignored.Clear(); }
+
+		// The two colliders neither stop nor message each other while ignored.
+		public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) {
+			if (ignore) { ignored.Add(Tuple.Create(a, b)); ignored.Add(Tuple.Create(b, a)); }
+			else { ignored.Remove(Tuple.Create(a, b)); ignored.Remove(Tuple.Create(b, a)); }
+		}
 
 		static List<Collider2D> Colliders() {
 			return Engine.Active().SelectMany(o => o.comps.OfType<Collider2D>()).Where(c => c.m_enabled).ToList();
@@ -142,7 +149,7 @@ namespace UnityEngine {
 			foreach (Collider2D a in all) {
 				Rigidbody2D rb = body[a];
 				if (a.isTrigger || !Dynamic(rb)) continue;
-				foreach (Collider2D s in all.Where(s => !s.isTrigger && !Dynamic(body[s]) && body[s] != rb)
+				foreach (Collider2D s in all.Where(s => !s.isTrigger && !Dynamic(body[s]) && body[s] != rb && !ignored.Contains(Tuple.Create(a, s)))
 						.OrderByDescending(s => Overlap(a.bounds, s.bounds, 0).Area()).ToList()) {
 					Bounds x = a.bounds, y = s.bounds;
 					float ox = Math.Min(x.max.x - y.min.x, y.max.x - x.min.x), oy = Math.Min(x.max.y - y.min.y, y.max.y - x.min.y);
@@ -162,7 +169,7 @@ namespace UnityEngine {
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++) {
 					Collider2D a = all[i], b = all[j];
-					if (body[a] == null && body[b] == null || body[a] == body[b]) continue;
+					if (body[a] == null && body[b] == null || body[a] == body[b] || ignored.Contains(Tuple.Create(a, b))) continue;
 					if (Overlap(a.bounds, b.bounds, Touch).Area() < 0) continue;
 					Tuple<Collider2D, Collider2D> key = Tuple.Create(a, b);
 					now[key] = true;

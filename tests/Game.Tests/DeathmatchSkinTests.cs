@@ -64,6 +64,9 @@ public class DeathmatchSkinTests : GameTest {
 		Run("press Action4", "frames 2");
 		Assert.False(Game.paused);
 		Assert.Equal("avatar_Caveman", Hud(1).avatar.sprite2D.name);
+		Run("press RightBumper", "frames 2", "press Action4", "frames 2");
+		Assert.True(Game.paused);
+		Assert.True(Slot(1).gameObject.activeInHierarchy);
 	}
 
 	[Fact]

@@ -100,8 +100,7 @@ public class MenuTests : GameTest {
 			Assert.Equal("Chapter1", center.centeredObject.name);
 			Run("press LeftBumper");
 			Assert.Equal("Chapter0", center.centeredObject.name);
-			items[1].SendMessage("OnClick");
-			Engine.Step(5);
+			Run("click MapItem(Clone) OnClick 2", "frames 5");
 			Assert.Equal("Game", Application.loadedLevelName);
 			Assert.Equal("level2.tmx", CCStateMachine.getInstance().map.file);
 			Load("MenuSelectMap");

@@ -62,9 +62,12 @@ public class PlayerTests : GameTest {
 	public void J5_DPadDownDropsThroughOneWayPlatform() {
 		Start(Map(false, false));
 		CCPlayer p = P(1);
+		Run("pad2 press Action2", "frames 30");
 		Assert.Equal(-7, p.transform.position.y, 2);
-		Run("hold DPadDown", "frames 30");
+		Assert.Equal(-7, P(2).transform.position.y, 2);
+		Run("hold DPadDown", "frames 2", "release DPadDown", "frames 30");
 		Assert.Equal(-10, p.transform.position.y, 2);
+		Assert.Equal(-7, P(2).transform.position.y, 2);
 	}
 
 	[Fact]
