@@ -461,6 +461,7 @@ public class CCGameManager : MonoBehaviour {
 
 	public void RemovePlayer(CCPlayer player) {
 		playerList.Remove(player);
+		deathPlayerList.Remove(player);
 		player.CCDestroy();
 	}
 	

@@ -135,6 +135,10 @@ public class PlayerTests : GameTest {
 		Start(Map(true, true));
 		CCGameManager before = Game;
 		CCPlayer p = P(1);
+		Run("pad2 press Action2");
+		P(2).Hit(1, Vector2.zero);
+		Run("pad2 detach", "frames 2");
+		Assert.Empty(Game.deathPlayerList);
 		Run("hold DPadDown");
 		int frames = 0;
 		while (p.ready && frames++ < 300) Engine.Step();
