@@ -162,6 +162,7 @@ public class CCPlayer : CCObject {
 		newWeapon.transform.parent = transform;
 		if (weapon != null) {
 			newWeapon.transform.localPosition = weapon.transform.localPosition;
+			newWeapon.transform.localRotation = weapon.transform.localRotation;
 			Destroy(weapon.gameObject);
 		} else {
 			newWeapon.transform.localPosition = Vector3.zero;

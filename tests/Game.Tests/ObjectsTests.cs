@@ -41,6 +41,17 @@ public class ObjectsTests : GameTest {
 	}
 
 	[Fact]
+	public void AWeaponFromAnItemBoxTakenFacingLeftShootsLeft() {
+		Play("level1.tmx");
+		Put(13, -10);
+		Run("hold DPadLeft", "frames 30", "release DPadLeft");
+		Assert.Equal("Laser", P.weapon.bullet.name);
+		Put(18.5f, -10);
+		for (int i = 0; i < 4; i++) Run("press Action3", "frames 20");
+		Assert.Null(GameObject.Find("Box1"));
+	}
+
+	[Fact]
 	public void AnItemBoxWithAnUnknownNameGivesNothingAndKeysFormAMultiset() {
 		Play("level1.tmx");
 		Find<CCItemBox>("ItemBox1").contain = "Nothing";
