@@ -111,6 +111,7 @@ public static class Prefabs {
 		GameObject player = Make("Player", "Player", "Player");
 		Body<BoxCollider2D>(player, false, 3).size = new Vector2(0.8f, 1.5f);
 		player.GetComponent<BoxCollider2D>().center = new Vector2(0, 0.75f);
+		player.GetComponent<BoxCollider2D>().sharedMaterial = new PhysicsMaterial2D { friction = 0 }; // runs without friction
 		player.AddComponent<Animator>();
 		SkeletonAnimation playerSkeleton = Skeleton(player);
 		CCPlayerSpine spine = player.AddComponent<CCPlayerSpine>();

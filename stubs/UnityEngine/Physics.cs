@@ -25,8 +25,15 @@ namespace UnityEngine {
 		public Vector3 max { get { return center + extents; } }
 	}
 
+	// Surface friction; a collider without one has the engine's default of 0.4.
+	public class PhysicsMaterial2D : Object {
+		public float friction = 0.4f;
+	}
+
 	public class Collider2D : Behaviour {
 		public bool isTrigger;
+		public PhysicsMaterial2D sharedMaterial;
+		internal float friction { get { return sharedMaterial != null ? sharedMaterial.friction : 0.4f; } }
 		internal virtual Vector2 LocalCenter { get { return Vector2.zero; } }
 		internal virtual Vector2 LocalSize { get { return Vector2.zero; } }
 		// The world box: transform position + center scaled, size scaled (rotation ignored).
@@ -149,6 +156,7 @@ namespace UnityEngine {
 			foreach (Collider2D a in all) {
 				Rigidbody2D rb = body[a];
 				if (a.isTrigger || !Dynamic(rb)) continue;
+				float rests = 0;
 				foreach (Collider2D s in all.Where(s => !s.isTrigger && !Dynamic(body[s]) && body[s] != rb && !ignored.Contains(Tuple.Create(a, s)))
 						.OrderByDescending(s => Overlap(a.bounds, s.bounds, 0).Area()).ToList()) {
 					Bounds x = a.bounds, y = s.bounds;
@@ -162,8 +170,12 @@ namespace UnityEngine {
 						float dir = x.center.y < y.center.y ? -1 : 1;
 						rb.transform.position += new Vector3(0, dir * oy, 0);
 						if (rb.velocity.y * dir < 0) rb.velocity.y = 0;
+						if (dir > 0) rests = Math.Max(rests, (float)Math.Sqrt(a.friction * s.friction));
 					}
 				}
+				// Resting on a surface, friction takes horizontal speed away (mixed as the square root of both).
+				float loss = rests * gravity.magnitude * rb.gravityScale * dt;
+				rb.velocity.x = Math.Sign(rb.velocity.x) * Math.Max(0, Math.Abs(rb.velocity.x) - loss);
 			}
 			Dictionary<Tuple<Collider2D, Collider2D>, bool> now = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
 			for (int i = 0; i < all.Count; i++)

@@ -157,6 +157,7 @@ public class ObjectsTests : GameTest {
 		Run("press DPadLeft", "frames 5");
 		Assert.True(Until(() => e.playerSpotted && e.playerInAttackRange, 20));
 		Assert.True(Until(() => Live("Bullet").Any(b => b.GetComponent<CCBullet>().shooter == e.gameObject), 40));
+		Assert.True(Until(() => !Live("Bullet").Any(), 40));
 		Run("press Action3", "frames 6");
 		Assert.Equal(1.75f, e.lives);
 		Assert.Equal(0, e.GetComponent<CCEnemySpine>().skeletonAnimation.skeleton.g);
@@ -168,6 +169,22 @@ public class ObjectsTests : GameTest {
 		Assert.Equal(1, Game.statsManager.GetPlayerKillCount());
 		Assert.NotEmpty(Live("DeathParticle"));
 		Assert.Equal(at.y + 1, GameObject.Find("CoinBulk(Clone)").transform.position.y, 1);
+	}
+
+	[Fact]
+	public void EnemyTurnsAtLedgesAndStaysOnItsPlatform() {
+		Play(WriteMap("ledge.tmx", "<map width='20' height='12' tilewidth='32' tileheight='32'><properties><property name='mission1' value='dieMax:0'/>" +
+			"<property name='mission2' value='dieMax:0'/><property name='mission3' value='dieMax:0'/></properties>" +
+			"<tileset firstgid='1' name='tiles' tilewidth='32' tileheight='32'><image source='tiles.png' width='64' height='64'/></tileset><objectgroup name='Collision'>" +
+			"<object x='0' y='320' width='640' height='64'/><object x='192' y='224' width='192' height='32'/></objectgroup><objectgroup name='Objects'>" +
+			"<object name='Spawn' type='PlayerSpawnPosition' x='64' y='288'/><object name='Enemy1' type='Enemy' x='320' y='192'>" +
+			"<properties><property name='facingRight' value='false'/></properties></object></objectgroup></map>"));
+		CCEnemy e = Find<CCEnemy>("Enemy1");
+		Assert.True(Until(() => e.facingRight, 200));
+		Assert.True(Until(() => !e.facingRight, 300));
+		Engine.Step(60);
+		Assert.Equal(-7, e.transform.position.y, 1);
+		Assert.True(P.ready);
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ public class PlayerTests : GameTest {
 			"<tileset firstgid='1' name='tiles' tilewidth='32' tileheight='32'><image source='tiles.png' width='64' height='64'/></tileset>" +
 			"<objectgroup name='Collision'><object x='0' y='320' width='320' height='64'/></objectgroup><objectgroup name='Objects'>" +
 			"<object name='Spawn' type='PlayerSpawnPosition' x='64' y='160'/><object name='OneWay' type='OneWayPlatform' x='32' y='224'/>" +
-			(enemy ? "<object name='Enemy1' type='Enemy' x='256' y='288'><properties><property name='facingRight' value='false'/></properties></object>" : "") +
+			(enemy ? "<object name='Enemy1' type='Enemy' x='256' y='288'><properties><property name='facingRight' value='false'/><property name='attackPlayer' value='true'/></properties></object>" : "") +
 			"</objectgroup></map>");
 	}
 
