@@ -147,6 +147,7 @@ public class CCPlayer : CCObject {
 		CCPlayer killer = offender != null ? offender.GetComponent<CCPlayer>() : null;
 		if (killer != null && killer != this) {
 			killer.kills++;
+			statsManager.PlayerKillEnemy();
 		}
 		gameObject.SetActive(false);
 	}

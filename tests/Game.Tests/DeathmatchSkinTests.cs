@@ -37,6 +37,8 @@ public class DeathmatchSkinTests : GameTest {
 		Assert.True(Game.paused);
 		Assert.True(CCDataManager.LoadMapComplete("deathmatch.tmx"));
 		Assert.Contains("TabLabel: Results", Host.Screen());
+		Run("frames 200");
+		Assert.Contains("Kills: 1", Host.Screen());
 	}
 
 	[Fact]
