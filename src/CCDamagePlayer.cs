@@ -26,10 +26,10 @@ public class CCDamagePlayer : MonoBehaviour
         if (player != null && damage > 0)
         {
             Vector2 forceVector = force;
-            // Flips the push so the player is knocked away from this object.
+            // Flips the push sideways so the player is knocked away from this object.
             if (coll.position.x < transform.position.x)
             {
-                forceVector *= -1;
+                forceVector.x *= -1;
             }
             player.Hit(damage, forceVector);
         }

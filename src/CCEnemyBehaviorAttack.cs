@@ -11,7 +11,7 @@ public class CCEnemyBehaviorAttack : CCEnemyBehavior {
 	public CCWeapon weapon;
 
 	public bool CanAttack() {
-		return weapon.CanShoot();
+		return weapon != null && weapon.CanShoot();
 	}
 
 	public void Attack() {

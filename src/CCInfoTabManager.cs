@@ -24,8 +24,7 @@ public class CCInfoTabManager : MonoBehaviour
     public bool closeOnEscOrBack;
 
     /// <summary>
-    /// Only the gamepad handling in Update moves this index. Clicks and OpenOverlayWithTab select
-    /// tabs without changing it.
+    /// The selected tab, whether chosen by gamepad, click or OpenOverlayWithTab.
     /// </summary>
     private int currentTab;
 
@@ -60,10 +59,12 @@ public class CCInfoTabManager : MonoBehaviour
         this.UnselectedAllTabs();
         // An ID at or beyond the array length logs an error and falls back to tab 0.
         if(tabID < this.fullTab.Length) {
+            this.currentTab = tabID;
             fullTab[tabID].tab.SetSelected();
             fullTab[tabID].tabContent.gameObject.SetActive(true);
         } else {
             Debug.LogError("Tab with the ID " + tabID + " not exists. Tab 0 will be selected.");
+            this.currentTab = 0;
             fullTab[0].tab.SetSelected();
             fullTab[0].tabContent.gameObject.SetActive(true);
         }

@@ -18,6 +18,9 @@ public class CCInputManager : MonoBehaviour {
     private List<TouchButtonControl> buttons;
 
     private CCPlayer touchDevicePlayer;
+
+    private System.Action<InputDevice> removeDetachedPlayer;
+    private System.Action<InputDevice> takeActiveDevice;
 	
 	public void Start() {
         buttons = new List<TouchButtonControl>();
@@ -27,7 +30,7 @@ public class CCInputManager : MonoBehaviour {
         buttons.Add(this.jumpButton);
 
         // Detaching a controller removes the player bound to it.
-        InputManager.OnDeviceDetached += obj =>
+        removeDetachedPlayer = obj =>
         {
             new List<CCPlayer>(CCGameManager.GetInstance().playerList).ForEach(player =>
             {
@@ -37,7 +40,16 @@ public class CCInputManager : MonoBehaviour {
                 }
             });
         };
+        InputManager.OnDeviceDetached += removeDetachedPlayer;
 	}
+
+    /// <summary>
+    /// The static events outlive the scene, so this manager's handlers leave with it.
+    /// </summary>
+    public void OnDestroy() {
+        InputManager.OnDeviceDetached -= removeDetachedPlayer;
+        InputManager.OnActiveDeviceChanged -= takeActiveDevice;
+    }
 
     public void Update() {
         HandleInput();
@@ -57,10 +69,11 @@ public class CCInputManager : MonoBehaviour {
     /// </summary>
     public void UpdateActiveDevice() {
         if (IsTouchDevice()) {
-            InputManager.OnActiveDeviceChanged += obj =>
+            takeActiveDevice = obj =>
             {
                 CCGameManager.GetInstance().GetFirstPlayer().inputDevice = obj;
             };
+            InputManager.OnActiveDeviceChanged += takeActiveDevice;
         }
     }
 
@@ -213,6 +226,6 @@ public class CCInputManager : MonoBehaviour {
 
     private bool IsTouchControlPlayer(CCPlayer player)
     {
-        return player == touchDevicePlayer;
+        return player == touchDevicePlayer || (IsTouchDevice() && player == CCGameManager.GetInstance().GetFirstPlayer());
     }
 }

@@ -55,7 +55,7 @@ public class CCMovablePlatform : CCObject {
 			if(delay < 0) {
 				float step = speed * Time.deltaTime;
 				Vector3 targetObjectPosition = moveTargetObject.transform.position;
-	        	LockDirection(targetObjectPosition);
+	        	LockDirection(ref targetObjectPosition);
 	        	Vector3 lastPosition = transform.position;
 	        	
 				transform.position = Vector3.MoveTowards(transform.position, targetObjectPosition, step);
@@ -86,7 +86,7 @@ public class CCMovablePlatform : CCObject {
         }
     }
 
-    void LockDirection (Vector2 targetObjectPosition) {
+    void LockDirection (ref Vector3 targetObjectPosition) {
     	if(direction == "vertical") {
     		targetObjectPosition.x = transform.position.x;
     	}

@@ -16,9 +16,11 @@ public class CCSkinSelect : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Reset on every enable. The grid is filled only once, so later enables start at 0 instead
-		// of the saved skin.
-		currentActiveSkin = 0;
+		// Reset until the grid is filled. Later enables keep the skin the view still shows.
+		if (!gridFilled)
+		{
+			currentActiveSkin = 0;
+		}
 		if (CCGameManager.GetInstance().playerList.Count <= playerIndex)
 		{
 			this.scrollView.enabled = false;

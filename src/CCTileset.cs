@@ -36,6 +36,7 @@ public class CCTileset
         tileset.tileWidth = CCXMLHelper.ReadIntAttribute (node, "tilewidth");
         tileset.tileHeight = CCXMLHelper.ReadIntAttribute (node, "tileheight");
         tileset.spacing = CCXMLHelper.ReadIntAttribute (node, "spacing");
+        tileset.margin = CCXMLHelper.ReadIntAttribute (node, "margin");
 
         tileset.sourceRaw = CCXMLHelper.ReadStringAttribute (node.Element ("image"), "source", string.Empty);
         // LastIndexOf returns -1 when there is no '/', so Substring(0) keeps the whole string.
@@ -82,10 +83,9 @@ public class CCTileset
         for (int row = 0; row < rows; row++) {
             for (int col = 0; col < columns; col++) {
                 int x = margin + col * (tileWidth + spacing);
-                // Reduces to height - (row + 1) * (tileHeight + spacing). Texture y starts at the
-                // bottom, so row 0 is the top strip. Example: height 64, tileHeight 16, spacing 0
-                // puts row 0 at y = 48.
-                int y = texture.height + margin - (margin + (row + 1) * (tileHeight + spacing));
+                // Texture y starts at the bottom, so row 0 is the top strip. Example: height 64,
+                // tileHeight 16, margin 0, spacing 0 puts row 0 at y = 48.
+                int y = texture.height - (margin + row * (tileHeight + spacing) + tileHeight);
                 Rect rect = new Rect (x, y, tileWidth, tileHeight);
 
                 // Ids run left to right, then top to bottom, starting at firstGid.

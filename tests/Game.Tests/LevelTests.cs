@@ -101,6 +101,7 @@ public class LevelTests : GameTest {
 			+ "<property name=\"ambience\" value=\"Stoneage\"/><property name=\"background\" value=\"Pirates01\"/><property name=\"restartOnDeath\" value=\"true\"/></properties>"
 			+ "<tileset firstgid=\"5\" tilewidth=\"32\" tileheight=\"32\"><image source=\"x/tiles.png\"/></tileset>"
 			+ "<tileset firstgid=\"9\" tilewidth=\"32\" tileheight=\"32\"><image source=\"tiles.png\"/></tileset>"
+			+ "<tileset firstgid=\"13\" tilewidth=\"30\" tileheight=\"30\" spacing=\"2\" margin=\"1\"><image source=\"tiles.png\"/></tileset>"
 			+ "<layer name=\"L\" width=\"4\"><data>0,5,0,0,\n0,0,0,0,\n9,6,6,6</data></layer><objectgroup name=\"Collision\">"
 			+ "<object x=\"64\" y=\"32\" width=\"32\" height=\"64\"/><object x=\"32\" y=\"64\"><polygon points=\"0,0 32,0 32,32\"/></object></objectgroup>"
 			+ "<objectgroup name=\"Objects\"><object name=\"S\" type=\"PlayerSpawnPosition\" x=\"32\" y=\"64\"/><object name=\"H\" type=\"HangingObject\" x=\"96\" y=\"0\">"
@@ -111,9 +112,10 @@ public class LevelTests : GameTest {
 		Debug.Quiet = false;
 		try { Load("Game", WriteMap("lt_small.tmx", map), 30); } finally { Console.SetOut(stdout); Debug.Quiet = true; }
 		CCMap m = Game.tilemap.map;
-		Assert.Equal(new[] { 5, 6, 7, 8, 9, 10, 11, 12 }, m.Tiles.Keys);
+		Assert.Equal(new[] { 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16 }, m.Tiles.Keys);
 		Assert.Equal(new Rect(32, 32, 32, 32), m.Tiles[6].rect);
 		Assert.Equal(new Rect(0, 0, 32, 32), m.Tiles[7].rect);
+		Assert.Equal(new Rect(33, 1, 30, 30), m.Tiles[16].rect);
 		Assert.Equal(5, GameObject.Find("L").transform.childCount);
 		Assert.Equal(new Vector3(1, 0, 0), GameObject.Find("tile_1_0").transform.position);
 		Assert.Same(m.tilesets[1].texture, GameObject.Find("tile_0_2").GetComponent<MeshRenderer>().material.mainTexture);
@@ -128,6 +130,7 @@ public class LevelTests : GameTest {
 		Assert.Equal(new Vector3(-1, 0, 0), edges.GetChild(0).position);
 		Assert.Equal(new Vector3(4, 0, 0), edges.GetChild(1).position);
 		Assert.Equal(new Vector2(1, 3), edges.GetChild(1).GetComponent<BoxCollider2D>().size);
+		Assert.Equal(new Vector3(0, -3, 0), edges.GetChild(2).position);
 		Assert.Equal(2, Obj<CCHangingObject>("H").length);
 		Assert.Contains("missing map property pendulumVelocity on H", log.ToString());
 		Assert.DoesNotContain(" on E", log.ToString());

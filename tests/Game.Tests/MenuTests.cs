@@ -40,6 +40,8 @@ public class MenuTests : GameTest {
 		Assert.True(TabShown(1));
 		Run("press LeftBumper", "press LeftBumper");
 		Assert.Equal("tab_selected", TabSprite(0));
+		Run("click Tab(Clone) OpenTab 2", "frames 1", "press LeftBumper");
+		Assert.Equal("tab_selected", TabSprite(0));
 		Options.fullTab[1].tab.SetDisabled();
 		Run("press RightBumper");
 		Assert.Equal("tab_selected", TabSprite(0));

@@ -134,9 +134,11 @@ public class ObjectsTests : GameTest {
 		Assert.Equal(links[5].rigidbody2D, links[6].connectedBody);
 		Vector3 rock = links[6].transform.position;
 		Put(rock.x - 0.3f, rock.y - 0.5f);
+		P.rigidbody2D.velocity = Vector2.zero;
 		Engine.Step(3);
 		Assert.False(P.ready);
 		Assert.True(P.rigidbody2D.velocity.x < 0);
+		Assert.True(P.rigidbody2D.velocity.y > 0);
 		while (Live("Spear").Length == 0) Engine.Step();
 		Assert.Same(spear, Live("Spear").Single());
 	}
@@ -236,14 +238,15 @@ public class ObjectsTests : GameTest {
 
 	[Fact]
 	public void SwitchesAdvanceAPlatformSearchTurnsAndShotsPush() {
-		Play(Map("normal", O("Sp", "PlayerSpawnPosition", 64) + O("S1", "Switch", 64, "target", "P") + O("P", "MovablePlatform", 192, "target", "T1", "activated", "false", "speed", "4") +
-			O("T1", "Target", 256, "target", "T2") + O("T2", "Target", 320) + O("E", "Enemy", 1024, "walkSpeed", "0") + O("S2", "Switch", 1184)));
+		Play(Map("normal", O("Sp", "PlayerSpawnPosition", 64) + O("S1", "Switch", 64, "target", "P") + O("P", "MovablePlatform", 192, "target", "T1", "activated", "false", "speed", "4", "direction", "horizontal") +
+			O("T1", "Target", 256, "target", "T2").Replace("288", "224") + O("T2", "Target", 320) + O("E", "Enemy", 1024, "walkSpeed", "0") + O("S2", "Switch", 1184)));
 		Transform pl = GameObject.Find("P").transform;
 		Engine.Step(10);
 		Assert.Equal(6, pl.position.x, 3);
 		Run("press Action3", "frames 40");
 		Assert.Equal(0, Game.statsManager.GetPlayerShootCount());
 		Assert.Equal(8, pl.position.x, 3);
+		Assert.Equal(-9, pl.position.y, 3);
 		Run("press Action3", "frames 40");
 		Assert.Equal(10, pl.position.x, 3);
 		CCEnemy e = Find<CCEnemy>("E");
