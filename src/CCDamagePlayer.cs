@@ -26,7 +26,7 @@ public class CCDamagePlayer : MonoBehaviour
         if (player != null && damage > 0)
         {
             Vector2 forceVector = force;
-            // Flips the push sideways so the player is knocked away from this object.
+            // Flips the push so the player is knocked away from this object.
             if (coll.position.x < transform.position.x)
             {
                 forceVector.x *= -1;

@@ -197,10 +197,9 @@ public class CCMap
     }
 
     /// <summary>
-    /// Walls one tile wide sit just outside the left and right map edges and span the full height;
-    /// a floor sits just below the bottom row. With 20x10 tiles of 32px, the right wall is
-    /// Rect(640, 0, 32, 320) and the floor Rect(0, 320, 640, 32). All three colliders share the
-    /// name suffix 9999.
+    /// Walls one tile wide sit just outside the left and right map edges and span the full height.
+    /// With 20x10 tiles of 32px, the right wall is Rect(640, 0, 32, 320). All three colliders share
+    /// the name suffix 9999.
     /// </summary>
     public void LoadLevelEdges()
     {
