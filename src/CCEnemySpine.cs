@@ -50,32 +50,32 @@ public class CCEnemySpine : MonoBehaviour {
 	
 	public void Update() {
 		// The branch order sets priority: Walk, then Attack, Run and Idle.
-		if (_A("Walk")) {
+		if (EnteredState("Walk")) {
 			skeletonAnimation.loop = true;
 			skeletonAnimation.AnimationName = "Walk";
-		} else if (_A("Attack")) {
-			// _A is true only on entry, so StartAttacking runs once per entry into Attack, not
-			// every frame.
+		} else if (EnteredState("Attack")) {
+			// EnteredState is true only on entry, so StartAttacking runs once per entry into Attack,
+			// not every frame.
 			GetComponent<CCEnemy>().StartAttacking();
 			skeletonAnimation.loop = loopAttack;
 			skeletonAnimation.AnimationName = "Attack";
-		} else if (_A("Run")) {
+		} else if (EnteredState("Run")) {
 			skeletonAnimation.loop = true;
 			skeletonAnimation.AnimationName = "Run";
-		} else if (_A("Idle")) {
+		} else if (EnteredState("Idle")) {
 			skeletonAnimation.loop = true;
 			skeletonAnimation.AnimationName = "Idle";
 		}
 	}
 	
 	/// <summary>
-	/// True only on the first frame that base layer 0 is in state n. It stays false while the state
-	/// persists, and again when currentAnimation already holds n.
+	/// True only on the first frame that base layer 0 is in state stateName. It stays false while the
+	/// state persists, and again when currentAnimation already holds stateName.
 	/// </summary>
-	public bool _A(string n) {
-		if (currentAnimation != n) {
-			if (animator.GetCurrentAnimatorStateInfo(0).IsName(n)) {
-				currentAnimation = n;
+	public bool EnteredState(string stateName) {
+		if (currentAnimation != stateName) {
+			if (animator.GetCurrentAnimatorStateInfo(0).IsName(stateName)) {
+				currentAnimation = stateName;
 				return true;
 			}
 		}
