@@ -78,7 +78,7 @@ public class CCMovablePlatform : CCObject {
 		        	if(target.delay > 0) {
 		        		delay = target.delay;
 		        	}
-		        	NexttargetObject();
+		        	NextTargetObject();
 		        }
 	        } else {
 	        	delay -= Time.deltaTime;
@@ -103,12 +103,12 @@ public class CCMovablePlatform : CCObject {
     {
     	// While deactivated, the first trigger only activates and does not advance.
     	if(!autoMove && activated) {
-    		NexttargetObject();
+    		NextTargetObject();
     	}
     	activated = true;
     }
     
-    public void NexttargetObject() {
+    public void NextTargetObject() {
     	SetStartMoving();
     	// The explicit cast throws if the next object is not a CCTarget. At the chain's end (null)
     	// the current target is kept.
@@ -133,7 +133,7 @@ public class CCMovablePlatform : CCObject {
 	    	args.Add ("alpha", 0);
 	    	args.Add ("time", dissolve);
 	    	args.Add ("oncomplete", "DestroyPlatform");
-	    	args.Add ("oncompletetargetObject", gameObject);
+	    	args.Add ("oncompletetarget", gameObject);
 			iTween.FadeTo (gameObject, args);
 		}
     }

@@ -62,7 +62,7 @@ public class iTween : MonoBehaviour {
 			enabled = false;
 			Destroy(this);
 			if (args.Contains("oncomplete")) {
-				GameObject target = (args["oncompletetarget"] ?? args["oncompletetargetObject"] ?? gameObject) as GameObject;
+				GameObject target = (args["oncompletetarget"] ?? gameObject) as GameObject;
 				target.SendMessage((string)args["oncomplete"]);
 			}
 		}
