@@ -99,7 +99,7 @@ public class CCBullet : CCObject
 		if (!noCollideEffect && destroySFX.Length > 0) {
 			// The int overload of Random.Range excludes the upper bound, so the index stays inside
 			// destroySFX.
-			Play3dAudio(destroySFX[(int)Random.Range(0, destroySFX.Length)]);
+			Play3dAudio(destroySFX[Random.Range(0, destroySFX.Length)]);
 		}
 	}
 	
@@ -162,7 +162,7 @@ public class CCBullet : CCObject
 			if(rigidbody2D.velocity != Vector2.zero) {
 				// Atan2 gives radians, and this converts them to degrees. Zero velocity is skipped
 				// so the last rotation is kept.
-				float angle = Mathf.Atan2(rigidbody2D.velocity.y, rigidbody2D.velocity.x) * 180 / Mathf.PI;
+				float angle = Mathf.Atan2(rigidbody2D.velocity.y, rigidbody2D.velocity.x) * Mathf.Rad2Deg;
 				transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);	
 			}
 		}

@@ -66,7 +66,6 @@ public class CCEnemyBehavior : CCReflection {
 		raycastYValue *= Mathf.Abs (transform.localScale.y);
 		
 
-		Vector2 transformedRay = RaycastStartTransform.rotation * new Vector2(raycastXValue, raycastYValue);
-		return transformedRay;
+		return RaycastStartTransform.rotation * new Vector2(raycastXValue, raycastYValue);
 	}
 }

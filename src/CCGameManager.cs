@@ -252,8 +252,7 @@ public class CCGameManager : MonoBehaviour {
                 CCLevelManagerData.SetLastSelectedLevel(actualMap.GetHash());
                 TransitionManager.GetInstance().LoadLevelSelect();
             } else {
-                CCStateMachine stateMachine = CCStateMachine.getInstance();
-                stateMachine.map = nextLevel;
+                CCStateMachine.getInstance().map = nextLevel;
                 CCLevelManagerData.SetLastSelectedLevel(nextLevel.GetHash());
                 TransitionManager.GetInstance().LoadGame();
             }
@@ -394,10 +393,7 @@ public class CCGameManager : MonoBehaviour {
 		
 		// Sammle die Skins aller Spieler
 		List<CCSkinData> currentSkins = new List<CCSkinData>();
-		playerList.ForEach(p => {
-			CCSkinData ccSkinData = p.GetComponent<CCPlayerSpine>().skinData;
-			currentSkins.Add(ccSkinData);
-		});
+		playerList.ForEach(p => currentSkins.Add(p.GetComponent<CCPlayerSpine>().skinData));
 		
 		// The player is added last, so the Count reads above give the players that came before
 		// this one.

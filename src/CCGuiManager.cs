@@ -109,8 +109,7 @@ public class CCGuiManager : MonoBehaviour, CCInfoOverlayListener {
         // Shown as m:ss, so 125.7 s becomes "2:05". From 100 minutes on, the text stops updating.
         if (((int)(elapsed / 60)) < 100)
         {
-            string timeText = ((int) (elapsed / 60)) + ":" + (((int) (elapsed % 60)) < 10 ? "0" + ((int) (elapsed % 60)) : "" + ((int) (elapsed % 60)));
-            time.text = timeText;
+            time.text = ((int) (elapsed / 60)) + ":" + (((int) (elapsed % 60)) < 10 ? "0" + ((int) (elapsed % 60)) : "" + ((int) (elapsed % 60)));
         } 
  
 	}

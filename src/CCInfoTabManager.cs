@@ -35,8 +35,7 @@ public class CCInfoTabManager : MonoBehaviour
         //Instantiate GameObject to create all available tabs
         for(int i = 0; i < fullTab.Length; i++) {
             // One header per entry, with tabID equal to the array index.
-            GameObject tmp = NGUITools.AddChild(tabItemGrid.gameObject, tabItemPrefab);
-            fullTab[i].tab = tmp.GetComponent<CCInfoTab>();
+            fullTab[i].tab = NGUITools.AddChild(tabItemGrid.gameObject, tabItemPrefab).GetComponent<CCInfoTab>();
             fullTab[i].tab.SetTabText(fullTab[i].tabText);
             fullTab[i].tab.tabID = i;
         }

@@ -30,11 +30,11 @@ public class CCInputManager : MonoBehaviour {
         buttons.Add(this.jumpButton);
 
         // Detaching a controller removes the player bound to it.
-        removeDetachedPlayer = obj =>
+        removeDetachedPlayer = detachedDevice =>
         {
             new List<CCPlayer>(CCGameManager.GetInstance().playerList).ForEach(player =>
             {
-                if (player.inputDevice == obj)
+                if (player.inputDevice == detachedDevice)
                 {
                     CCGameManager.GetInstance().RemovePlayer(player);
                 }
@@ -69,9 +69,9 @@ public class CCInputManager : MonoBehaviour {
     /// </summary>
     public void UpdateActiveDevice() {
         if (IsTouchDevice()) {
-            takeActiveDevice = obj =>
+            takeActiveDevice = activeDevice =>
             {
-                CCGameManager.GetInstance().GetFirstPlayer().inputDevice = obj;
+                CCGameManager.GetInstance().GetFirstPlayer().inputDevice = activeDevice;
             };
             InputManager.OnActiveDeviceChanged += takeActiveDevice;
         }

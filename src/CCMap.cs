@@ -143,10 +143,8 @@ public class CCMap
 
             if (key.Contains("restartOnDeath"))
             {
-                var result = CCXMLHelper.ReadStringAttribute(n, "value", string.Empty);
-
                 // Only the exact lowercase "true" enables it.
-                restartOnDeath = result == "true";
+                restartOnDeath = CCXMLHelper.ReadStringAttribute(n, "value", string.Empty) == "true";
             }
 
             if (key.Contains("background"))
@@ -220,8 +218,7 @@ public class CCMap
     {
         GameObject objectGroupObj = new GameObject("ObjectLayer");
 
-        string tag = "ObjectLayer";
-        objectGroupObj.tag = tag;
+        objectGroupObj.tag = "ObjectLayer";
         objectGroupObj.transform.parent = gameObject.transform;
 
         foreach (XElement n in node.Descendants("objectgroup"))
@@ -298,8 +295,7 @@ public class CCMap
     {
         GameObject colliderObj = new GameObject("polygon_collider" + i);
 
-        string tag = "CollisionPolygon";
-        colliderObj.tag = tag;
+        colliderObj.tag = "CollisionPolygon";
 
         // Pixels become tile units and y is negated because map y grows downward. With 32px tiles,
         // x=64,y=32 gives (2,-1).
@@ -330,8 +326,7 @@ public class CCMap
     {
         GameObject colliderObj = new GameObject("box_collider" + i);
 
-        string tag = "CollisionGround";
-        colliderObj.tag = tag;
+        colliderObj.tag = "CollisionGround";
 
         // With 32px tiles, Rect(64, 32, 32, 64) gives position (2,-1), size (1,2) and center
         // (0.5,-1).

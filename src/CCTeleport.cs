@@ -12,7 +12,7 @@ public class CCTeleport : CCObject
         // Uses the first non-null entry in targetObjects as the destination.
         foreach (string key in targetObjects.Keys)
         {
-            target = (CCObject)targetObjects[key];
+            target = targetObjects[key];
             if (target!=null)
             break;
         }
@@ -23,7 +23,7 @@ public class CCTeleport : CCObject
         // anything else moves only the object that entered.
         if (obj.GetComponent<CCPlayer>()!=null && CCGameManager.GetInstance().gameMode == CCGameManager.GameMode.DEATHMATCH)
         {
-            CCGameManager.GetInstance().playerList.ForEach(tmp => tmp.transform.position = target.transform.position);
+            CCGameManager.GetInstance().playerList.ForEach(player => player.transform.position = target.transform.position);
         }
         else
             obj.transform.position = target.transform.position;
