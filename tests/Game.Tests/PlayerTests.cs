@@ -25,7 +25,7 @@ public class PlayerTests : GameTest {
 	static CCInfoTabManager Tabs { get { return Find<CCMissionGuiManager>("_GUI_MANAGER").missionsAndSkinsInfoTabManager; } }
 
 	[Fact]
-	public void J5_JoinMoveJumpShootDropMenusDetach() {
+	public void JoinMoveJumpShootDropMenusDetach() {
 		Start();
 		CCPlayer p = P(1);
 		Assert.Equal(new Vector3(2, -10, 0), p.transform.position);
@@ -59,7 +59,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J5_DPadDownDropsThroughOneWayPlatform() {
+	public void DPadDownDropsThroughOneWayPlatform() {
 		Start(Map(false, false));
 		CCPlayer p = P(1);
 		Run("pad2 press Action2", "frames 30");
@@ -71,7 +71,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J5_SwitchInReachTakesTheShot() {
+	public void SwitchInReachTakesTheShot() {
 		Start("level2.tmx");
 		Run("hold DPadRight", "frames 27", "release DPadRight", "frames 5", "press Action3", "frames 5");
 		Assert.Equal(0, Stats.GetPlayerShootCount());
@@ -79,7 +79,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J6_HudHealthCoinsClockKeys() {
+	public void HudHealthCoinsClockKeys() {
 		Start();
 		P(1).Hit(0.5f, Vector2.zero);
 		Run("hold DPadRight", "frames 100");
@@ -106,7 +106,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J11_HitDieLieDeadRespawnCameraFollows() {
+	public void HitDieLieDeadRespawnCameraFollows() {
 		Start(Map(false, false));
 		CCPlayer p = P(1);
 		Run("hold DPadDown", "frames 30", "release DPadDown", "hold DPadRight", "frames 30", "release DPadRight", "frames 2");
@@ -131,7 +131,7 @@ public class PlayerTests : GameTest {
 	}
 
 	[Fact]
-	public void J11_RestartOnDeathReloadsAfterTheLastDeath() {
+	public void RestartOnDeathReloadsAfterTheLastDeath() {
 		Start(Map(true, true));
 		CCGameManager before = Game;
 		CCPlayer p = P(1);
